@@ -142,7 +142,10 @@ public class Card : MonoBehaviour
         // both succeed.
         FindTile();
 
-        CheckTile(asociatedTile);
+        if (asociatedTile != null)
+        {
+            CheckTile(asociatedTile);
+        }
 
         // The lists are emptied from the front, once per element counted beforehand, so they start
         // each placement empty.
@@ -507,6 +510,10 @@ public class Card : MonoBehaviour
         }
         else if (isScoredC == true)
         {
+            foreach (GameObject gObj in waitList)
+            {
+                gObj.GetComponent<Card>().isScoredC = true;
+            }
             gmg.WaitScore(scoreToAddC);
             scoreToAddC = 0;
         }
@@ -777,7 +784,7 @@ public class Card : MonoBehaviour
     /// </summary>
     void CheckTile(Tile tileToCheck)
     {
-        // && binds tighter than ||, so the null check guards only the first comparison.
+        // TheWholeThing calls this only with the tile that FindTile found.
         if (asociatedTile != null && tileToCheck.s == s || tileToCheck.s == "")
         {
             if (tileToCheck.v == v || tileToCheck.v == "")

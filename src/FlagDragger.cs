@@ -195,8 +195,12 @@ public class FlagDragger : MonoBehaviour
                         gmg.SetWaitScore(gameObject.GetComponent<FlagDragger>());
                     }
                     // The road scan and Backup run after the dragger is assigned, so the scan can
-                    // see this card's own flag.
-                    asociatedCard.FindFirstScoringRoad(asociatedCard.transform.position.x, asociatedCard.transform.position.y, "", asociatedCard.s, asociatedCard.v, asociatedCard.j, asociatedCard.z);
+                    // see this card's own flag. A road that closed before the flag came is not
+                    // traced again, so it pays its held points once.
+                    if (!asociatedCard.isScored)
+                    {
+                        asociatedCard.FindFirstScoringRoad(asociatedCard.transform.position.x, asociatedCard.transform.position.y, "", asociatedCard.s, asociatedCard.v, asociatedCard.j, asociatedCard.z);
+                    }
                     asociatedCard.Backup();
                     isSet = true;
                     ToRoad(asociatedCard);
@@ -244,7 +248,7 @@ public class FlagDragger : MonoBehaviour
                     }
 
                 }
-                else if (asociatedCard.IsDouble)
+                else if (asociatedCard.IsDouble && (asociatedCard.asociatedDragger == null || asociatedCard.asociatedDraggerC == null))
                 {
                     if (asociatedCard.IsMonastry && asociatedCard.asociatedDragger == null && asociatedCard.asociatedDraggerC == null)
                     {

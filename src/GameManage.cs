@@ -52,7 +52,7 @@ public class GameManage : MonoBehaviour
     /// The index of the current player (0 to players-1) during play. Start briefly uses it as a
     /// counter for the active crests.
     /// </summary>
-    public int i = 1;
+    public int i = 0;
     public int rounds;
     public bool scoredNow;
 
