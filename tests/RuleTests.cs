@@ -6,6 +6,27 @@ public class RuleTests
     const string Roads = "road R F R F 20";
 
     [Fact]
+    public void The_player_count_stays_between_two_and_five()
+    {
+        var play = new Play(Roads, start: false);
+        Assert.Contains("Players (0, 0) text \"5\"", play.Do("press Up", "press Up", "press Up", "press Up", "look"));
+        Assert.Contains("Players (0, 0) text \"2\"", play.Do("press Down", "press Down", "press Down", "press Down", "look"));
+    }
+
+    [Fact]
+    public void Drops_over_nothing_send_back_and_a_flag_on_an_older_card_keeps_following()
+    {
+        var play = new Play(Roads);
+        Assert.Contains("road(Clone) (0, -20)", play.Do("click 0 -20", "click 3 3", "look"));
+        play.Lay(0, 0);
+        Assert.Contains("Flag 1(Clone) (-10, -20)", play.Do("click -10 -20", "click 3 3", "look"));
+        play.Do("press End turn");
+        play.Lay(0, 1);
+        play.Flag(0, 0, 0);
+        Assert.Contains("Flag 2(Clone) (0, 1.33)", play.Do("click 0 1", "look"));
+    }
+
+    [Fact]
     public void A_card_dropped_where_no_free_tile_lies_stays_in_hand()
     {
         var play = new Play(Roads);
