@@ -387,7 +387,7 @@ public class Card : MonoBehaviour
 
     /// <summary>
     /// Shares a marker between touching cards. A marker of the same owner is sent back, and a
-    /// different owner's marker joins the list of markers that are also paid.
+    /// different owner's marker joins, once, the list of markers that are also paid.
     /// </summary>
     public void PreFindNextCity(float x, float y)
     {
@@ -416,7 +416,7 @@ public class Card : MonoBehaviour
                         draggerB.GetBack();
 
                     }
-                    else
+                    else if (!b)
                     {
                         otherAsociatedDraggersC.Add(nextCard.asociatedDraggerC);
                     }

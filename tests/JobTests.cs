@@ -116,6 +116,25 @@ public class JobTests
         city.Flag(0, 0, 0);
         city.Lay(0, 1, turns: 2);
         Assert.Equal("4", city.Score(1));
+
+        // A ring of corners joins player 1's city and player 2's; the last card meets player 1's
+        // flag twice, and each owner is paid once.
+        var ring = new Play("city-corner C F F C 30");
+        ring.Lay(0, 0, turns: 1);
+        ring.Flag(0, 0, 0);
+        ring.Do("click 0 -20", "click 5 -20", "press Bin");
+        foreach (var (x, y, turns) in new[] { (0, -1, 3), (1, -1, 2), (2, -1, 3), (2, 0, 1), (2, 1, 2) })
+        {
+            ring.Lay(x, y, turns);
+            ring.Do("press End turn");
+        }
+        ring.Lay(1, 1, turns: 3);
+        ring.Flag(0, 1, 1);
+        ring.Lay(1, 0);
+        ring.Do("press End turn");
+        ring.Lay(0, 1, turns: 2);
+        Assert.Equal("8", ring.Score(1));
+        Assert.Equal("8", ring.Score(2));
     }
 
     [Fact]
