@@ -238,6 +238,7 @@ public class FlagDragger : MonoBehaviour
                     if (asociatedCard.isScoredC)
                     {
                         gmg.SetWaitScore(gameObject.GetComponent<FlagDragger>());
+                        WhatToSet = 0;
                         gmg.SwitchPlayer();
                     }
                     else
