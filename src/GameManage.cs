@@ -146,7 +146,7 @@ public class GameManage : MonoBehaviour
         {
             foreach (GameObject erbg in erbs)
             {
-                if (erbg.GetComponent<Erb>().score == ScoreL && 0 < players)
+                if (erbg.GetComponent<Erb>().score == ScoreL && erbs.IndexOf(erbg) < players)
                 {
                     if (!winners.Contains(erbg))
                     {
