@@ -191,7 +191,7 @@ public class GameManage : MonoBehaviour
             FindMonastryCard(monastryS, monastryS.transform.position.x +1, monastryS.transform.position.y, "v");
             FindMonastryCard(monastryS, monastryS.transform.position.x, monastryS.transform.position.y - 1, "j");
             FindMonastryCard(monastryS, monastryS.transform.position.x - 1, monastryS.transform.position.y, "z");
-            if(monastryS.asociatedDraggerC != null && TheEnd)
+            if(monastryS.asociatedDraggerC != null && TheEnd && monastryCount < 8)
             {
                 Debug.Log("huste");
                 Debug.Log(monastryCount);
