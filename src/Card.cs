@@ -180,7 +180,7 @@ public class Card : MonoBehaviour
             transform.parent = null;
             // The road search compares positions against startingTile to detect a loop back to the
             // placed card.
-            startingTile = gameObject.GetComponent<Card>();
+            startingTile = this;
             if (IsMonastry)
                 gmg.monastries.Add(gameObject);
             gmg.MonastriesOrganize();
@@ -240,7 +240,7 @@ public class Card : MonoBehaviour
             if (gObj.transform.position.x == transform.position.x
                 && gObj.transform.position.y == transform.position.y && tile.SpotOcupied == false)
             {
-                asociatedTile = gObj.GetComponent<Tile>();
+                asociatedTile = tile;
                 asociatedTile.SpotOcupied = true;
                 return;
             }
@@ -881,10 +881,8 @@ public class Card : MonoBehaviour
     {
         while (r == 2)
         {
-            Vector3 mousePos = Input.mousePosition;
-            mousePos.z = 0;
-            this.mousePos = cam.ScreenToWorldPoint(Input.mousePosition);
-            transform.position = this.mousePos;
+            mousePos = cam.ScreenToWorldPoint(Input.mousePosition);
+            transform.position = mousePos;
             yield return null;
         }
     }

@@ -58,9 +58,6 @@ public class FlagDragger : MonoBehaviour
         while (r == 2)
         {
 
-            Vector3 mouse = Input.mousePosition;
-            mouse.z = 0.0f;
-
             mousePos = cam.ScreenToWorldPoint(Input.mousePosition);
             transform.position = mousePos;
 
@@ -177,7 +174,7 @@ public class FlagDragger : MonoBehaviour
                     if (asociatedCard.SetMonastry)
                     {
                         Debug.Log("nene");
-                        gmg.SetWaitScore(gameObject.GetComponent<FlagDragger>());
+                        gmg.SetWaitScore(this);
                         gmg.monastries.Remove(cards);
                     }
                     // DraggersSet = 1 blocks any further flag this turn until SwitchPlayer resets
@@ -192,7 +189,7 @@ public class FlagDragger : MonoBehaviour
                     asociatedCard.asociatedDragger = gameObject;
                     if (asociatedCard.isScored)
                     {
-                        gmg.SetWaitScore(gameObject.GetComponent<FlagDragger>());
+                        gmg.SetWaitScore(this);
                     }
                     // The road scan and Backup run after the dragger is assigned, so the scan can
                     // see this card's own flag. A road that closed before the flag came is not
@@ -237,7 +234,7 @@ public class FlagDragger : MonoBehaviour
                     }
                     if (asociatedCard.isScoredC)
                     {
-                        gmg.SetWaitScore(gameObject.GetComponent<FlagDragger>());
+                        gmg.SetWaitScore(this);
                         WhatToSet = 0;
                         gmg.SwitchPlayer();
                     }
@@ -253,7 +250,7 @@ public class FlagDragger : MonoBehaviour
                 {
                     if (asociatedCard.IsMonastry && asociatedCard.asociatedDragger == null && asociatedCard.asociatedDraggerC == null)
                     {
-                        grider.SetButtons(gameObject.GetComponent<FlagDragger>(), asociatedCard);
+                        grider.SetButtons(this, asociatedCard);
                     }
                     else if (asociatedCard.asociatedDraggerC != null)
                     {
@@ -267,7 +264,7 @@ public class FlagDragger : MonoBehaviour
                     }
                     else if(asociatedCard.asociatedDragger == null && asociatedCard.asociatedDraggerC == null)
                     {
-                        grider.SetButtons(gameObject.GetComponent<FlagDragger>(), asociatedCard);
+                        grider.SetButtons(this, asociatedCard);
                     }
                     else if(asociatedCard.asociatedDragger != null)
                     {

@@ -141,7 +141,6 @@ public class GameManage : MonoBehaviour
         // check keeps each player in the list only once.
         winnerErbs.Sort();
         winnerErbs.Reverse(); //udela pole bodu od noho do nejmensjiho
-        int j = 0;
         foreach (int ScoreL in winnerErbs) //najde erba simu nejvice bodu a da jej na prvni misto, US
         {
             foreach (GameObject erbg in erbs)
@@ -154,7 +153,6 @@ public class GameManage : MonoBehaviour
                     }
                 }
             }
-            j++;
         }
         winnerScreen.SetActive(true);
         otherMenu.SetActive(false);
@@ -253,7 +251,6 @@ public class GameManage : MonoBehaviour
         {
             if (cards.transform.position.x == x && cards.transform.position.y == y)
             {
-                var monastry = cards.GetComponent<Card>();
                 IsOkM = true;
                 monastryCount ++;
                 
