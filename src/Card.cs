@@ -92,7 +92,7 @@ public class Card : MonoBehaviour
     /// <summary>
     /// Click state: 1 means the card is idle, 2 means it follows the mouse until the next click.
     /// </summary>
-    int r = 1;
+    int clickState = 1;
 
     /// <summary>
     /// The first click starts dragging; the second click places the card if it overlaps a trigger,
@@ -102,10 +102,10 @@ public class Card : MonoBehaviour
     {
         if (!Layed)
         {
-            if (r == 1)
+            if (clickState == 1)
             {
                 gmg.IsCarding = true;
-                r = 2;
+                clickState = 2;
                 IsHere = false;
                 StartCoroutine(Follow());
             }
@@ -119,7 +119,7 @@ public class Card : MonoBehaviour
                 }
                 else
                 {
-                    r = 1;
+                    clickState = 1;
                     transform.position = spawner.transform.position;
                 }
             }
@@ -135,11 +135,11 @@ public class Card : MonoBehaviour
         setPos = new Vector2(Mathf.RoundToInt(transform.position.x),
                 Mathf.RoundToInt(transform.position.y));
 
-        r = 1;
+        clickState = 1;
         transform.position = setPos;
 
-        // FindTile and CheckTile set r back to 2 on failure, so the placement below runs only when
-        // both succeed.
+        // FindTile and CheckTile set clickState back to 2 on failure, so the placement below runs
+        // only when both succeed.
         FindTile();
 
         if (asociatedTile != null)
@@ -149,7 +149,7 @@ public class Card : MonoBehaviour
 
         // The lists are emptied from the front, once per element counted beforehand, so they start
         // each placement empty.
-        if (r == 1)
+        if (clickState == 1)
         {
             int count = waitList.Count;
 
@@ -229,8 +229,8 @@ public class Card : MonoBehaviour
     }
 
     /// <summary>
-    /// Only a free tile at exactly the card's position is claimed. If none matches, r returns to 2
-    /// and the card keeps following.
+    /// Only a free tile at exactly the card's position is claimed. If none matches, clickState
+    /// returns to 2 and the card keeps following.
     /// </summary>
     void FindTile()
     {
@@ -245,9 +245,9 @@ public class Card : MonoBehaviour
                 return;
             }
         }
-        r = 2;
+        clickState = 2;
         // Calling the coroutine method directly, without StartCoroutine, does not run its body.
-        // The running Follow loop picks up r == 2.
+        // The running Follow loop picks up clickState == 2.
         Follow();
     }
 
@@ -780,7 +780,7 @@ public class Card : MonoBehaviour
 
     /// <summary>
     /// Each side must equal the tile's expected side or be empty there. Any mismatch frees the tile
-    /// and sets r back to 2 to keep dragging.
+    /// and sets clickState back to 2 to keep dragging.
     /// </summary>
     void CheckTile(Tile tileToCheck)
     {
@@ -798,7 +798,7 @@ public class Card : MonoBehaviour
                         asociatedTile.SpotOcupied = false;
                         StartCoroutine(Change(asociatedTile));
                         asociatedTile = null;
-                        r = 2;
+                        clickState = 2;
                         Follow();
 
                     }
@@ -810,7 +810,7 @@ public class Card : MonoBehaviour
                     asociatedTile.SpotOcupied = false;
                     StartCoroutine(Change(asociatedTile));
                     asociatedTile = null;
-                    r = 2;
+                    clickState = 2;
                     Follow();
                 }
             }
@@ -821,7 +821,7 @@ public class Card : MonoBehaviour
                 asociatedTile.SpotOcupied = false;
                 StartCoroutine(Change(asociatedTile));
                 asociatedTile = null;
-                r = 2;
+                clickState = 2;
                 Follow();
             }
         }
@@ -832,7 +832,7 @@ public class Card : MonoBehaviour
             asociatedTile.SpotOcupied = false;
             StartCoroutine(Change(asociatedTile));
             asociatedTile = null;
-            r = 2;
+            clickState = 2;
             Follow();
         }
 
@@ -875,11 +875,11 @@ public class Card : MonoBehaviour
         IsHere = false;
     }
     /// <summary>
-    /// Runs once per frame while r is 2 and moves the card to the mouse's world point.
+    /// Runs once per frame while clickState is 2 and moves the card to the mouse's world point.
     /// </summary>
     IEnumerator Follow()
     {
-        while (r == 2)
+        while (clickState == 2)
         {
             mousePos = cam.ScreenToWorldPoint(Input.mousePosition);
             transform.position = mousePos;

@@ -9,7 +9,7 @@ using UnityEngine;
 public class FlagDragger : MonoBehaviour
 {
     //Promenne
-    private int r = 1;
+    private int clickState = 1;
     /// <summary>
     /// Set by any trigger contact, whatever the other collider is, so a drop counts as being "on a
     /// spot" while overlapping anything.
@@ -46,8 +46,8 @@ public class FlagDragger : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs while r is 2. Setting r back to 1 ends the loop on its next frame, which is how a drop
-    /// or cancel releases the flag.
+    /// Runs while clickState is 2. Setting clickState back to 1 ends the loop on its next frame,
+    /// which is how a drop or cancel releases the flag.
     /// </summary>
     IEnumerator Follow() //Drzení vlajky
     {
@@ -55,7 +55,7 @@ public class FlagDragger : MonoBehaviour
         // dropped on a card.
         transform.parent = grider.spawnPoints[x].transform;
         transform.localScale = new Vector2(0.8f, 0.8f);
-        while (r == 2)
+        while (clickState == 2)
         {
 
             mousePos = cam.ScreenToWorldPoint(Input.mousePosition);
@@ -76,11 +76,11 @@ public class FlagDragger : MonoBehaviour
             // flag has been set this turn. Any other click snaps the flag back to its start.
             if (!isSet && !gmg.IsCarding && gmg.DraggersSet == 0)
             {
-            // r alternates: 1 means resting, 2 means following the mouse. The second click either
-            // places the flag or returns it.
-            if (r == 1)
+            // clickState alternates: 1 means resting, 2 means following the mouse. The second click
+            // either places the flag or returns it.
+            if (clickState == 1)
             {
-                r = 2;
+                clickState = 2;
                 StartCoroutine(Follow());
             }
             else if (OnSpot)
@@ -89,7 +89,7 @@ public class FlagDragger : MonoBehaviour
             }
             else
             {
-                r = 1;
+                clickState = 1;
                 transform.parent = grider.spawnPoints[x].transform;
                 transform.localScale = new Vector2(1f, 1f);
                 transform.position = startPos.position;
@@ -97,7 +97,7 @@ public class FlagDragger : MonoBehaviour
             }
             else
             {
-                r = 1;
+                clickState = 1;
                 transform.parent = grider.spawnPoints[x].transform;
                 transform.position = startPos.position;
                 transform.localScale = new Vector2(1f, 1f);
@@ -138,7 +138,7 @@ public class FlagDragger : MonoBehaviour
 
         transform.parent = null;
         setPos = new Vector2(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.y));
-        r = 1;
+        clickState = 1;
 
         transform.position = setPos;
         FindCard();
@@ -148,7 +148,7 @@ public class FlagDragger : MonoBehaviour
 
     /// <summary>
     /// Accepts the drop only on the card placed this turn (gmg.justPlaced) at exactly the flag's
-    /// snapped position. A drop anywhere else leaves r at 2, so the flag keeps following.
+    /// snapped position. A drop anywhere else leaves clickState at 2, so the flag keeps following.
     /// </summary>
     public void FindCard()
     {
@@ -274,10 +274,10 @@ public class FlagDragger : MonoBehaviour
                 }
                 else
                 {
-                    // Calling an IEnumerator without StartCoroutine does nothing. Only r = 2 has
-                    // an effect here.
+                    // Calling an IEnumerator without StartCoroutine does nothing. Only clickState = 2
+                    // has an effect here.
                     Follow();
-                    r = 2;
+                    clickState = 2;
                 }
                 
                
@@ -287,7 +287,7 @@ public class FlagDragger : MonoBehaviour
             }
         }
 
-        r = 2;
+        clickState = 2;
         Follow();
 
     }
