@@ -157,11 +157,11 @@ public class FlagDragger : MonoBehaviour
         //Pokud na silnici není postavena vlajka a zároveň se na silnici nachazi, nebo jsem na dvojšrtku a využiji silnice
         //Stejné jako nad ale pro města
         
-        foreach (GameObject cards in gmg.layedCards)
+        foreach (GameObject layedCard in gmg.layedCards)
         {
-            if (cards.transform.position.x == transform.position.x && cards.transform.position.y == transform.position.y && gmg.justPlaced == cards)
+            if (layedCard.transform.position.x == transform.position.x && layedCard.transform.position.y == transform.position.y && gmg.justPlaced == layedCard)
             {
-                asociatedCard = cards.GetComponent<Card>();
+                asociatedCard = layedCard.GetComponent<Card>();
 
                 // Operator precedence reads this as WhatToSet==3 || (IsMonastry && !IsDouble).
                 if ((WhatToSet == 3) || asociatedCard.IsMonastry && !asociatedCard.IsDouble)
@@ -175,7 +175,7 @@ public class FlagDragger : MonoBehaviour
                     {
                         Debug.Log("nene");
                         gmg.SetWaitScore(this);
-                        gmg.monastries.Remove(cards);
+                        gmg.monastries.Remove(layedCard);
                     }
                     // DraggersSet = 1 blocks any further flag this turn until SwitchPlayer resets
                     // it to 0.

@@ -108,22 +108,22 @@ public class GameManage : MonoBehaviour
         Debug.Log("HOTOVO");
         // At the end, each unfinished city or road card that has a flag gives that flag's owner 1
         // point per card.
-        foreach (GameObject cards in layedCards)
+        foreach (GameObject layedCard in layedCards)
         {
-            var cardMonastry = cards.GetComponent<Card>();
-            if (cardMonastry.asociatedDraggerC != null && !cardMonastry.isScoredC && !cardMonastry.IsMonastry)
+            var card = layedCard.GetComponent<Card>();
+            if (card.asociatedDraggerC != null && !card.isScoredC && !card.IsMonastry)
             {
-                FlagDragger mdrag = cardMonastry.asociatedDraggerC.GetComponent<FlagDragger>();
+                FlagDragger mdrag = card.asociatedDraggerC.GetComponent<FlagDragger>();
                 mdrag.asociatedErb.score++;
                 Debug.Log("mesta " + mdrag.asociatedErb.score);
             }
         }
-        foreach (GameObject cards in layedCards)
+        foreach (GameObject layedCard in layedCards)
         {
-            var cardMonastry = cards.GetComponent<Card>();
-            if (cardMonastry.asociatedDragger != null && !cardMonastry.isScored)
+            var card = layedCard.GetComponent<Card>();
+            if (card.asociatedDragger != null && !card.isScored)
             {
-                FlagDragger mdrag = cardMonastry.asociatedDragger.GetComponent<FlagDragger>();
+                FlagDragger mdrag = card.asociatedDragger.GetComponent<FlagDragger>();
                 mdrag.asociatedErb.score++;
                 Debug.Log("cesty " + mdrag.asociatedErb.score);
             } 
@@ -157,13 +157,13 @@ public class GameManage : MonoBehaviour
         winnerScreen.SetActive(true);
         otherMenu.SetActive(false);
         int b = 0; 
-        foreach (GameObject get in winners)
+        foreach (GameObject winner in winners)
         {
-            GameObject spawner = Instantiate(get, preWinners[b].transform.position, Quaternion.identity);
+            GameObject spawnedErb = Instantiate(winner, preWinners[b].transform.position, Quaternion.identity);
             
-            spawner.transform.SetParent(winnerScreen.transform);
+            spawnedErb.transform.SetParent(winnerScreen.transform);
             
-            spawner.transform.localScale = new Vector2(2.3f, 2.1f);
+            spawnedErb.transform.localScale = new Vector2(2.3f, 2.1f);
             b++;
         }
         // Ties go to the player listed first in erbs.
@@ -247,9 +247,9 @@ public class GameManage : MonoBehaviour
 
     private void FindMonastryCard(Card monastryCard, float x, float y, string side) //najde jestli je okolo něco
     {
-        foreach (GameObject cards in layedCards)
+        foreach (GameObject layedCard in layedCards)
         {
-            if (cards.transform.position.x == x && cards.transform.position.y == y)
+            if (layedCard.transform.position.x == x && layedCard.transform.position.y == y)
             {
                 IsOkM = true;
                 monastryCount ++;
@@ -301,8 +301,8 @@ public class GameManage : MonoBehaviour
         i = 0; //nemenit na dvojku
         erbs[i].transform.position = new Vector2(erbs[i].transform.position.x,erbs[i].transform.position.y - 0.5f);
 
-        GameObject spawner = Instantiate(tilePrefab, new Vector2(0, 0), Quaternion.identity);
-        tiles.Add(spawner);
+        GameObject spawnedTile = Instantiate(tilePrefab, new Vector2(0, 0), Quaternion.identity);
+        tiles.Add(spawnedTile);
         
 
 
@@ -324,23 +324,23 @@ public class GameManage : MonoBehaviour
                 
                 
                 erbs[i].transform.position = new Vector2(erbs[i].transform.position.x, erbs[i].transform.position.y + 0.5f);
-                foreach (GameObject flags in grider.flagDraggers)
+                foreach (GameObject flag in grider.flagDraggers)
                 {
                     // Unplaced flags of the player whose turn is ending are hidden. Placed flags
                     // stay visible on the board.
-                    if (!flags.GetComponent<FlagDragger>().isSet)
+                    if (!flag.GetComponent<FlagDragger>().isSet)
                     {
-                        flags.SetActive(false);
+                        flag.SetActive(false);
                     }
                 }
                 i = 0;
                 int j = 0;
                 erbs[i].transform.position = new Vector2(erbs[i].transform.position.x, erbs[i].transform.position.y - 0.5f);
-                foreach (GameObject flags in grider.flagDraggers)
+                foreach (GameObject flag in grider.flagDraggers)
                 {
                     if (j >= (i*7) && (j+1) <= ((i+1)*7))
                     {
-                        flags.SetActive(true);
+                        flag.SetActive(true);
                     }
                     j++;
                 }
@@ -355,21 +355,21 @@ public class GameManage : MonoBehaviour
                 if (i + 1 < players)
                 {
                     erbs[i].transform.position = new Vector2(erbs[i].transform.position.x, erbs[i].transform.position.y + 0.5f);
-                    foreach (GameObject flags in grider.flagDraggers)
+                    foreach (GameObject flag in grider.flagDraggers)
                     {
-                        if (!flags.GetComponent<FlagDragger>().isSet)
+                        if (!flag.GetComponent<FlagDragger>().isSet)
                         {
-                            flags.SetActive(false);
+                            flag.SetActive(false);
                         }
                     }
                     i++;
                     int j = 0;
                     erbs[i].transform.position = new Vector2(erbs[i].transform.position.x, erbs[i].transform.position.y - 0.5f);
-                    foreach (GameObject flags in grider.flagDraggers)
+                    foreach (GameObject flag in grider.flagDraggers)
                     {
                         if (j >= (i * 7) && (j + 1) <= ((i + 1) * 7))
                         {
-                            flags.SetActive(true);
+                            flag.SetActive(true);
                         }
                         j++;
                     }
@@ -425,9 +425,9 @@ public class GameManage : MonoBehaviour
        
         }
 
-            GameObject spawner = Instantiate(tilePrefab, new Vector2(x, y), Quaternion.identity);
-            tiles.Add(spawner);
-            var tile1 = spawner.GetComponent<Tile>();
+            GameObject spawnedTile = Instantiate(tilePrefab, new Vector2(x, y), Quaternion.identity);
+            tiles.Add(spawnedTile);
+            var tile1 = spawnedTile.GetComponent<Tile>();
             SetOtherTiles(x, y, tile1, side, value);
         
     }

@@ -25,16 +25,16 @@ public class Grider : MonoBehaviour
             {
                 foreach (GameObject spawner in spawnPoints) //Tvorba vlajek
                 {
-                    GameObject spawner2 = Instantiate(flag, spawner.transform.position, Quaternion.identity, spawner.transform);
-                    flagDraggers.Add(spawner2);
-                    var FlagTransform = spawner2.GetComponent<FlagDragger>();
-                    FlagTransform.startPos = spawner.transform;
-                    FlagTransform.x = i;
+                    GameObject spawnedFlag = Instantiate(flag, spawner.transform.position, Quaternion.identity, spawner.transform);
+                    flagDraggers.Add(spawnedFlag);
+                    var flagDragger = spawnedFlag.GetComponent<FlagDragger>();
+                    flagDragger.startPos = spawner.transform;
+                    flagDragger.x = i;
 
                     if (i > 6)
                     {
-                        FlagTransform.x = i % 7;
-                        spawner2.SetActive(false);
+                        flagDragger.x = i % 7;
+                        spawnedFlag.SetActive(false);
                         i++;
                     }
                     else
